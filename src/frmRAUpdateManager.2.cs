@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Data;
 using System.Text;
 using System.Web.Services.Protocols;
-using GeneralCLS;
 using Infragistics.Win.UltraWinGrid;
 
 namespace CodeUpdate

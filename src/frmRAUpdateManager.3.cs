@@ -10,13 +10,11 @@ using System.IO;
 using System.Diagnostics;
 using System.Security.Principal;
 using System.Security.AccessControl;
-using RASecurity;
 using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
-using CodeUpdateLib;
 
 namespace CodeUpdate
 {

@@ -734,41 +734,41 @@ namespace CodeUpdate
 	
 		internal void FireOnHttpErrorEvent(string Message)
 		{
-			if(o != null)o(Message);
+			if(OnHttpErroMessageEvent != null)OnHttpErroMessageEvent(Message);
 			System.Console.WriteLine(Message);
 		}
 
 		internal void FireOnHttpFileDownloadedEvent(string FileName)
 		{
-			if(m != null)m(FileName);
+			if(OnHttpFileDownloadedEvent != null)OnHttpFileDownloadedEvent(http);
 			System.Console.WriteLine(FileName);
 		}
 
 		internal void FireOnHttpFileStartDownloadEvent(string FileName)
 		{
-			if(n != null)n(FileName);
+			if(OnHttpFileStartDownloadEvent != null)OnHttpFileStartDownloadEvent(http);
 			System.Console.WriteLine(FileName);
 		}
 
 		internal void FireOnHttpReceiveFileEvent(int bytesReceive)
 		{
-			if(l != null)l(bytesReceive);
+			if(OnHttpReceiveFileEvent != null)OnHttpReceiveFileEvent(bytesReceive);
 			System.Console.WriteLine(bytesReceive.ToString());
 		}
 
 		internal void FireOnCheckLocalFileEvent(bool Start,int totalFiles,string Message)
 		{
-			if(p != null)p(Start,totalFiles,Message);
+			if(OnCheckLocalFileEvent != null)OnCheckLocalFileEvent();
 		}
 
 		internal void FireOnCheckingFilesEvent(int numFiles)
 		{
-			if(q != null)q(numFiles);
+			if(OnCheckingLocalFileEvent != null)OnCheckingLocalFileEvent(numFiles, null);
 		}
 
 		internal void FireOnWsProceesStatusEvent(bool Sucess, string Message)
         {
-            if (r != null)r(Sucess, Message);
+            if (OnWsProceesStatusEvent != null)OnWsProceesStatusEvent(http);
 		}
 
 

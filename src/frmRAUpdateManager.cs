@@ -14,6 +14,7 @@ using CodeUpdate.Method;
 using CodeUpdate.Ini;
 using CodeUpdate.ProgressUI;
 using CodeUpdate.Logfile;
+using CodeUpdate.CodeUpdateWS;
 
 namespace CodeUpdate
 {
@@ -100,7 +101,7 @@ namespace CodeUpdate
 		internal string SystemXMLFileName = "";
 
 		#region Logfile
-		static CodeUpdate.Logfile.LogFile CLog;
+		static CodeUpdate.Logfile.LogFile CLog = new CodeUpdate.Logfile.LogFile();
 		#endregion
 
 		#region WinForms Stuff
@@ -156,6 +157,10 @@ namespace CodeUpdate
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			OnHttpFileStartDownloadEvent += new HttpDownloadFileDoneDelegate(fpbar.DownloadStarted);
+			OnHttpReceiveFileEvent += new HttpReceiveFilePercentDelegate(fpbar.DownloadProgress);
+			OnHttpFileDownloadedEvent += new HttpDownloadFileDoneDelegate(fpbar.DownloadDone);
+			OnHttpErroMessageEvent += new HttpErroMessageDelegate(fpbar.DownloadFailed);
 		}
 
 		/// <summary>
