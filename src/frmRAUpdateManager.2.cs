@@ -498,11 +498,11 @@ namespace CodeUpdate
                     cLrevision = Convert.ToInt32(localRevision);
 
                     // An empty server part is not parsed. The counter keeps the value it already
-                    // has, and it is not reset for each row.
-                    if (codeUpdateRow["smajor"].ToString() != "") cSmajor = Convert.ToInt32(codeUpdateRow["smajor"].ToString());
-                    if (codeUpdateRow["sminor"].ToString() != "") cSminor = Convert.ToInt32(codeUpdateRow["sminor"].ToString());
-                    if (codeUpdateRow["sbuild"].ToString() != "") cSbuild = Convert.ToInt32(codeUpdateRow["sbuild"].ToString());
-                    if (codeUpdateRow["srevision"].ToString() != "") cSrevision = Convert.ToInt32(codeUpdateRow["srevision"].ToString());
+                    // has, and it is not reset for each row. Only the host's list has server parts.
+                    if (lWeb && codeUpdateRow["smajor"].ToString() != "") cSmajor = Convert.ToInt32(codeUpdateRow["smajor"].ToString());
+                    if (lWeb && codeUpdateRow["sminor"].ToString() != "") cSminor = Convert.ToInt32(codeUpdateRow["sminor"].ToString());
+                    if (lWeb && codeUpdateRow["sbuild"].ToString() != "") cSbuild = Convert.ToInt32(codeUpdateRow["sbuild"].ToString());
+                    if (lWeb && codeUpdateRow["srevision"].ToString() != "") cSrevision = Convert.ToInt32(codeUpdateRow["srevision"].ToString());
 
                     if (cSmajor > cLmajor)
                         findS = true;

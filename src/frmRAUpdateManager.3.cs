@@ -363,6 +363,7 @@ namespace CodeUpdate
 						string fileName = "CODEUPDATE.xml";
 				
 						StartXMLHttpDownload(fileName,URLXML);
+						fpbar.ShowDialog();
 
 						String filePath = "XML\\" + fileName;
 						// ReadWrite sharing lets the file open while another handle to it may

@@ -18,6 +18,7 @@ namespace CodeUpdate
 		{
             try
             {
+                dsCopy = new DataSet();
                 foreach (UltraGridRow row in ugGrid.Rows)
                 {
                     if (Convert.ToBoolean(row.Cells["chkbox"].Value))
@@ -32,11 +33,11 @@ namespace CodeUpdate
                             return;
                         }
                         BindCode(dsOpenTb);
+                        dsCopy.Merge(dsOpenTb);
                         GlobalFilename = "";
-
-                        this.Invoke(new PerformProgressBar(PerformStepPBar));
                     }
                 }
+                DownloadCode();
                 uTab.Tabs[2].Selected = true;
 
             }

@@ -475,8 +475,8 @@ namespace CodeUpdate
 		}
 
 		/// <summary>
-		/// An empty selection matches no case and does nothing. UPDATECODE only writes the activity
-		/// log here.
+		/// An empty selection matches no case and does nothing. UPDATECODE and SYSTEMUPDATE write the
+		/// activity log and open the retrieve settings page.
 		/// </summary>
 		private void CheckOptionVal()
 		{
@@ -488,6 +488,9 @@ namespace CodeUpdate
 			{
 				case "UPDATECODE":
 					InsertActivityLog("Update Standard Code Table");
+					this.btnNext.Text = "Next >";
+					this.uTab.Tabs[1].Selected = true;
+					EnableControlButton(true);
 					break;
 
 				case "SYSTEMUPDATE":
@@ -680,7 +683,29 @@ namespace CodeUpdate
 			SystemXMLFileName = SystemID + ".XML";
 			// The relative path puts the file in the current directory. The schema is written so a
 			// later ReadXml with ReadSchema restores the column types.
-			dsUpdate.Tables["CODEUPDATE"].WriteXml(SystemXMLFileName, System.Data.XmlWriteMode.WriteSchema);
+			WriteSystemXml(dsUpdate.Tables["CODEUPDATE"], SystemXMLFileName);
+		}
+
+		/// <summary>
+		/// Writes one table of the system's file, CODEUPDATE or SYSTEMDLL, with its schema; the file's
+		/// other table stays as it was, in its place.
+		/// </summary>
+		private void WriteSystemXml(DataTable ddt, string sFileName)
+		{
+			DataSet dsFile = new DataSet();
+			DataSet dsNew = new DataSet();
+			try
+			{
+				dsFile.ReadXml(sFileName, System.Data.XmlReadMode.ReadSchema);
+			}
+			catch (FileNotFoundException)
+			{
+			}
+			foreach (DataTable dt in dsFile.Tables)
+				dsNew.Tables.Add(dt.TableName == ddt.TableName ? ddt.Copy() : dt.Copy());
+			if (!dsNew.Tables.Contains(ddt.TableName))
+				dsNew.Tables.Add(ddt.Copy());
+			dsNew.WriteXml(sFileName, System.Data.XmlWriteMode.WriteSchema);
 		}
 
 		/// <summary>
@@ -713,10 +738,10 @@ namespace CodeUpdate
 				// Rows with a blank systemid are left out of the file.
 				if (drProc["systemid"].ToString().Trim() != "")
 				{
-					// Downloaded rows record the server version and date, and other rows keep
-					// their local values. The version parts must be integer text, because "" or
-					// "1a" throws FormatException.
-					if (drProc["Status"].ToString() == "Downloaded")
+					// Downloaded rows record the server version and date, and other rows (all
+					// rows of a local install, which have no Status) keep their local values. The
+					// version parts must be integer text, because "" or "1a" throws FormatException.
+					if (ddt.Columns.Contains("Status") && drProc["Status"].ToString() == "Downloaded")
 					{
 						dr["systemid"] = drProc["systemid"].ToString().Trim();
 						dr["dllname"] = drProc["dllname"].ToString().Trim();
@@ -742,9 +767,9 @@ namespace CodeUpdate
 				}
 			}
 
-			// On Windows, ".xml" and the ".XML" used by UpdateSystemXmlFile name the same file, so
-			// the two writers share one file per system.
-			dsUpdate.Tables["SYSTEMDLL"].WriteXml(SystemID + ".xml", System.Data.XmlWriteMode.WriteSchema);
+			// ".xml" and the ".XML" used by UpdateSystemXmlFile name the same file, so the two
+			// writers share one file per system and each keeps the other's table.
+			WriteSystemXml(dsUpdate.Tables["SYSTEMDLL"], SystemID + ".xml");
 		}
 		#endregion
 
