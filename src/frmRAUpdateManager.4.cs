@@ -38,7 +38,7 @@ namespace CodeUpdate
 
                     foreach (FileInfo fi1 in sysDll)
                     {
-                        if (fi1.ToString().Trim() == curfilename.Trim())
+                        if (fi1.Name.Trim() == curfilename.Trim())
                         {
                             dllname[0] = fi1.Name;
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
@@ -56,7 +56,7 @@ namespace CodeUpdate
                     }
                     foreach (FileInfo fi1 in sysExe)
                     {
-                        if (fi1.ToString().Trim() == curfilename.Trim())
+                        if (fi1.Name.Trim() == curfilename.Trim())
                         {
                             dllname[0] = fi1.Name;
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
@@ -110,7 +110,7 @@ namespace CodeUpdate
 
                     foreach (FileInfo fi1 in sysDll)
                     {
-                        if (fi1.ToString().Trim() == curfilename.Trim())
+                        if (fi1.Name.Trim() == curfilename.Trim())
                         {
                             dllname[0] = fi1.Name;
                             DataRow DR = dsASEM.Tables["SYSTEMDLL"].Rows.Find(dllname);
@@ -147,7 +147,7 @@ namespace CodeUpdate
                     }
                     foreach (FileInfo fi1 in sysExe)
                     {
-                        if (fi1.ToString().Trim() == curfilename.Trim())
+                        if (fi1.Name.Trim() == curfilename.Trim())
                         {
                             dllname[0] = fi1.Name;
                             DataRow DR = dsASEM.Tables["SYSTEMDLL"].Rows.Find(dllname);

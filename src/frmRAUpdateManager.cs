@@ -683,15 +683,19 @@ namespace CodeUpdate
 			SystemXMLFileName = SystemID + ".XML";
 			// The relative path puts the file in the current directory. The schema is written so a
 			// later ReadXml with ReadSchema restores the column types.
-			WriteSystemXml(dsUpdate.Tables["CODEUPDATE"], SystemXMLFileName);
+			WriteSystemXml(dsUpdate.Tables["CODEUPDATE"]);
 		}
 
 		/// <summary>
 		/// Writes one table of the system's file, CODEUPDATE or SYSTEMDLL, with its schema; the file's
-		/// other table stays as it was, in its place.
+		/// other table stays as it was, in its place. The file is written as SystemID.xml, the name
+		/// that CheckRecord gives it; the readers that name it SystemID.XML open the same file, as
+		/// names match without regard to case on Windows and under MONO_IOMAP, where a new file
+		/// takes the case it is written with.
 		/// </summary>
-		private void WriteSystemXml(DataTable ddt, string sFileName)
+		private void WriteSystemXml(DataTable ddt)
 		{
+			string sFileName = SystemID + ".xml";
 			DataSet dsFile = new DataSet();
 			DataSet dsNew = new DataSet();
 			try
@@ -767,9 +771,8 @@ namespace CodeUpdate
 				}
 			}
 
-			// ".xml" and the ".XML" used by UpdateSystemXmlFile name the same file, so the two
-			// writers share one file per system and each keeps the other's table.
-			WriteSystemXml(dsUpdate.Tables["SYSTEMDLL"], SystemID + ".xml");
+			// The two writers share one file per system and each keeps the other's table.
+			WriteSystemXml(dsUpdate.Tables["SYSTEMDLL"]);
 		}
 		#endregion
 

@@ -15,12 +15,12 @@ namespace CodeUpdate.Tests
 	/// <summary>
 	/// The program's form as a user drives it. The program runs from its folder (the test's output
 	/// folder, where .ci/run laid out the sample host); each test gets the sample client afresh: the
-	/// systems' folders and their INI in a temporary folder, ACC.xml and empty working folders
-	/// beside the program, empty code tables.
+	/// systems' folders in a temporary folder, their INI (the setting's System.ini), ACC.xml and
+	/// empty working folders beside the program, empty code tables.
 	/// </summary>
 	public class Wizard : IDisposable
 	{
-		public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+		public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
 		public string Client = Path.Combine(Path.GetTempPath(), "codeupdate-" + Guid.NewGuid().ToString("N"));
 		public frmRAUpdateManager Form;
 		public List<string> Messages = new List<string>();
@@ -31,11 +31,15 @@ namespace CodeUpdate.Tests
 
 		/// <summary>
 		/// The form finds its files beside its exe (Application.StartupPath, read from the command
-		/// line): the test process's command line names the program's exe in this folder.
+		/// line) and in its folder (the domain's base directory, which ends with a separator where
+		/// the program runs): the test process's command line names the program's exe in this
+		/// folder, and the test's domain takes the folder as the program's does.
 		/// </summary>
 		static Wizard()
 		{
 			mono_runtime_set_main_args(1, new string[] { Path.Combine(Bin, "CodeUpdate.exe") });
+			PropertyInfo setup = typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance);
+			((AppDomainSetup)setup.GetValue(AppDomain.CurrentDomain, null)).ApplicationBase = Bin;
 		}
 
 		public Wizard()
@@ -61,22 +65,7 @@ namespace CodeUpdate.Tests
 
 		public void WriteIni(string text)
 		{
-			File.WriteAllText(Path.Combine(Client, "System.ini"), text);
-			SetSetting("INI", Path.Combine(Client, "System.ini"));
-		}
-
-		/// <summary>
-		/// Changes a setting in the test's configuration file (in its output folder), as a user
-		/// edits the program's.
-		/// </summary>
-		public static void SetSetting(string key, string value)
-		{
-			ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-			map.ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-			Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-			config.AppSettings.Settings[key].Value = value;
-			config.Save();
-			ConfigurationManager.RefreshSection("appSettings");
+			File.WriteAllText(Path.Combine(Bin, "System.ini"), text);
 		}
 
 		public static object Sql(string sql)
