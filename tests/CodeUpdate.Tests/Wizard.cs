@@ -179,11 +179,20 @@ namespace CodeUpdate.Tests
 			}
 		}
 
+		/// <summary>
+		/// Ends the test's form; where the program called Application.Exit, its quit message would
+		/// end the next modal loop at once, so a short modal loop takes it.
+		/// </summary>
 		public void Dispose()
 		{
 			closer.Stop();
 			if (Form != null && !Form.IsDisposed)
 				Form.Dispose();
+			using (Form drain = new Form())
+			{
+				drain.Shown += delegate { drain.Close(); };
+				drain.ShowDialog();
+			}
 			Directory.Delete(Client, true);
 		}
 	}
