@@ -19,11 +19,5 @@ namespace Infragistics.Win.Misc
 		{
 			container.Add(this);
 		}
-
-		protected void OnDesktopAlertLinkClicked(DesktopAlertLinkClickedEventArgs e)
-		{
-			if (DesktopAlertLinkClicked != null)
-				DesktopAlertLinkClicked(this, e);
-		}
 	}
 }
