@@ -31,7 +31,13 @@ SELECT 'CREATE DATABASE codeupdate OWNER codeupdate' WHERE NOT EXISTS (SELECT 1 
 SQL
 PGPASSWORD=codeupdate psql -q -h 127.0.0.1 -U codeupdate -d codeupdate -f "$here/client.sql" >/dev/null
 
-# the host's HTTP server
-pkill -f "http.server $port" || true
+# the host's HTTP server: an earlier run's server on this port is stopped by its process id
+pidfile="${TMPDIR:-/tmp}/codeupdate-http-$port.pid"
+if [ -f "$pidfile" ]; then
+	pid=$(cat "$pidfile")
+	kill "$pid" 2>/dev/null || true
+	for i in $(seq 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
+fi
 nohup python3 -m http.server "$port" --bind 127.0.0.1 --directory "$root/host" >/dev/null 2>&1 &
+echo $! > "$pidfile"
 for i in $(seq 50); do python3 -c "import urllib.request; urllib.request.urlopen('http://127.0.0.1:$port/')" 2>/dev/null && break; sleep 0.1; done
