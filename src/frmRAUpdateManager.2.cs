@@ -127,10 +127,10 @@ namespace CodeUpdate
                 // Each file adds two entries, its name and then its date. Callers read the list
                 // two entries at a time, so this order must not change.
                 MyFiles.Add(file.Name);
-                // ToLongDateString drops the time of day, so two writes on the same day compare as
-                // equal. The text is parsed back with Convert.ToDateTime under the current
-                // culture, so writing and reading must run under the same culture.
-                MyFiles.Add(file.LastWriteTime.ToLongDateString());
+                // The date and time of day, to the second. The text is parsed back with
+                // Convert.ToDateTime under the current culture, so writing and reading must run
+                // under the same culture.
+                MyFiles.Add(file.LastWriteTime.ToString());
             }
             // Add files in all of Sub Directory
             DirectoryInfo[] dinfoArray = di.GetDirectories();
@@ -212,6 +212,8 @@ namespace CodeUpdate
 
             #region " ข้อมูลที่ client ใช้เทียบกับ ที่อ่าน folder การ merge เพื่อเอาให้ client ดึงโค๊ต"
             string filename = "";
+            if (dsCodeUpdate.Tables.Contains("CODEUPDATE"))
+                dsCodeUpdate.Tables.Remove("CODEUPDATE");
             SystemXMLFileName = SystemID + ".XML";
             dsCodeUpdate.ReadXml(SystemXMLFileName, XmlReadMode.Auto);
             if (dsCodeUpdate.Tables.Count > 0)

@@ -365,7 +365,7 @@ namespace CodeUpdate
 						StartXMLHttpDownload(fileName,URLXML);
 						fpbar.ShowDialog();
 
-						String filePath = "XML\\" + fileName;
+						String filePath = downDir + "XML\\" + fileName;
 						// ReadWrite sharing lets the file open while another handle to it may
 						// still be open for writing.
 						FileStream fs = new FileStream(filePath,FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
@@ -415,9 +415,9 @@ namespace CodeUpdate
 						// Names are compared after trimming, so padded values from either side
 						// still match.
 						if ( ! ( dr["tablename"].ToString().Trim() == dr1["tablename"].ToString().Trim() ) ) continue;
-						// Matching tables get the current time as their server date. Tables that
-						// are not on the server keep an empty server date.
-						dr["ServerLastUpdate"] = DateTime.Now.ToLongTimeString();
+						// Matching tables get the server's date. Tables that are not on the server
+						// keep an empty server date.
+						dr["ServerLastUpdate"] = dr1["last_update"];
 					}
 				}
 
@@ -448,7 +448,7 @@ namespace CodeUpdate
 				{
 
 					string fileName = "ASSEMBLIES.xml";
-					String filePath = "XML\\" + fileName;
+					String filePath = downDir + "XML\\" + fileName;
 					FileStream fs = new FileStream(filePath,FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
 					dsOpenCont.ReadXml((Stream) fs);
 					fs.Close();

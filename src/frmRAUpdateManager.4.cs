@@ -44,8 +44,8 @@ namespace CodeUpdate
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
                             if (fi1.Name == "InitializedDLL.dll")
                             {
-                                CLog.WriteToLog("Backing up " + Application.StartupPath + "\\" + curfilename);
-                                fi1.CopyTo(Application.StartupPath + "\\" + curfilename);
+                                CLog.WriteToLog("Backing up " + strBackup + "" + curfilename);
+                                fi1.CopyTo(strBackup + "" + curfilename);
                             }
                             else
                             {
@@ -119,6 +119,8 @@ namespace CodeUpdate
 
                             if (fi1.Name == "InitializedDLL.dll")
                             {
+                                if (File.Exists(Application.StartupPath + "\\" + curfilename))
+                                    File.Delete(Application.StartupPath + "\\" + curfilename);
                                 CLog.WriteToLog("Updating " + Application.StartupPath + "\\" + curfilename);
                                 fi1.MoveTo(Application.StartupPath + "\\" + curfilename);
                                 System.Threading.Thread.Sleep(30000);
@@ -162,6 +164,7 @@ namespace CodeUpdate
                                     MessageBox.Show(proc[i].ProcessName + " application will be closed in order to install the new version.",
                                         sApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                     proc[i].Kill();
+                                    proc[i].WaitForExit();
                                 }
                             }
                             if (File.Exists(sysDir + "" + curfilename))
@@ -437,6 +440,7 @@ namespace CodeUpdate
 
                                 downDir = AppDomain.CurrentDomain.BaseDirectory + @"\";
                                 DirectoryInfo curDir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + @"\TEMP\");
+                                if (!curDir.Exists) curDir.Create();
                                 if (curDir.GetFiles().Length == CalCheckList())
                                 {
                                     MessageBox.Show("The record had been downloaded.",

@@ -61,7 +61,8 @@ namespace CodeUpdate
                     DataRow[] row0 = dsCodeUpdate.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'");
                     foreach (DataRow row1 in row0)
                     {
-                        row1["ServerLastUpdate"] = DateTime.Now.ToLongTimeString();
+                        foreach (DataRow row2 in dsOpenCD.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'"))
+                            row1["ServerLastUpdate"] = row2["last_update"];
                     }
                 }
                 IsComplete = true;
@@ -119,9 +120,9 @@ namespace CodeUpdate
 			bool _isValid=true;	
 			try
 			{
-                if (!File.Exists(Application.StartupPath + "\\" + SystemID + ".xml"))
+                if (!File.Exists(SystemID + ".xml"))
                 {
-                    File.Copy(Application.StartupPath + "\\assemblies.xml", Application.StartupPath + "\\" + SystemID + ".xml");
+                    File.Copy(Application.StartupPath + "\\assemblies.xml", SystemID + ".xml");
                 }
                 dsAnn.Clear();
                 dsAnn.EnforceConstraints = false;
@@ -140,7 +141,7 @@ namespace CodeUpdate
                 StartXMLHttpDownload(fileName, URLXML);
                 fpbar.ShowDialog();
 
-                FileStream _file = new FileStream(@"XML\" + fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                FileStream _file = new FileStream(downDir + @"XML\" + fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 dsCheckRecord.ReadXml(_file);
                 _file.Close();
                 BindDsDataAssemblies2(dsCheckRecord);

@@ -1,5 +1,6 @@
 // Stand-in for the host's system web service (RASYS_Service), compiled into the program. It does
-// the host's work on the folder that the app setting HostFolder names, which an HTTP server serves
+// the host's work on the folder that the app setting HostFolder names (relative to the program's
+// folder, as a host does not depend on the client's working directory), which an HTTP server serves
 // at AssembliesURL (folder assemblies/) and XMLURL (folder xml/). The licence check always refuses.
 using System;
 using System.Configuration;
@@ -13,7 +14,7 @@ namespace CodeUpdate.CodeUpdateWS
 	{
 		internal static string HostPath(string name)
 		{
-			return Path.Combine(ConfigurationManager.AppSettings["HostFolder"], name);
+			return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["HostFolder"]), name);
 		}
 
 		/// <summary>

@@ -111,6 +111,16 @@ namespace CodeUpdate.Tests
 				Assert.Equal("Finish", w.Get<Button>("btnCancel").Text);
 				Assert.Equal(new[] { "AccCore.dll", "AccReport.exe" }, Cells(w.Rows("ugListing"), "dllname"));
 			}
+			// started from another working directory, which holds the INI that the setting names
+			using (Wizard w = new Wizard().Start())
+			{
+				File.Copy(Bin("System.ini"), Path.Combine(w.Client, "System.ini"));
+				Environment.CurrentDirectory = w.Client;
+				w.ChooseOption("rdSystemUpdate", true);
+				w.Click("btnNext");
+				Environment.CurrentDirectory = Wizard.Bin;
+				Assert.Equal(new[] { "The host refused permission to update system ACC for agent AG001." }, w.Messages);
+			}
 		}
 
 		[Fact]
@@ -128,6 +138,7 @@ namespace CodeUpdate.Tests
 				Assert.Equal(new[] { "1.2.0.0", "2.1.0.0" }, Cells(rows, "major"));
 
 				rows[0].Cells["chkbox"].Value = false;
+				Directory.Delete(Bin("TEMP"));
 				w.Click("btnNext");
 				Assert.True(w.WaitFor(() => w.Get<Button>("btnNext").Text == "Install Now", 20000));
 				Assert.Equal(new[] { "", "Downloaded" }, Cells(rows, "Status"));
@@ -164,6 +175,30 @@ namespace CodeUpdate.Tests
 				Assert.Equal("2.0.0.0", Version(Bin("BACKUP", "AccReport.exe")));
 				Assert.Equal(2, SystemXml().Tables["CODEUPDATE"].Rows.Count);
 			}
+			// the update manager's own InitializedDLL.dll is installed beside the program, which
+			// holds a copy already, and the system's copy goes to BACKUP
+			using (Wizard w = new Wizard().Start())
+			{
+				string own = Bin("InitializedDLL.dll");
+				File.Copy(Path.Combine(w.Client, "ACC", "AccCore.dll"), Path.Combine(w.Client, "ACC", "InitializedDLL.dll"));
+				File.Copy(Path.Combine(w.Client, "ACC", "AccCore.dll"), own);
+				Directory.CreateDirectory(Bin("ACC"));
+				File.Copy(own, Bin("ACC", "InitializedDLL.dll"));
+				File.Copy(Bin("host", "assemblies", "ACC", "AccCore.dll"), Bin("TEMP", "InitializedDLL.dll"));
+				try
+				{
+					w.ChooseOption("rdSystemUpdate", false);
+					w.Click("btnNext");
+					w.Click("btnNext");
+					Assert.Equal(3, w.Page);
+					Assert.Equal("1.2.0.0", Version(own));
+					Assert.Equal("1.0.0.0", Version(Bin("BACKUP", "InitializedDLL.dll")));
+				}
+				finally
+				{
+					File.Delete(own);
+				}
+			}
 		}
 
 		[Fact]
@@ -190,7 +225,7 @@ namespace CodeUpdate.Tests
 				Assert.Equal(3L, Wizard.Sql("SELECT count(*) FROM title"));
 				Assert.Equal(0L, Wizard.Sql("SELECT count(*) FROM country"));
 				DataSet ds = SystemXml();
-				Assert.Equal(DateTime.Today, ((DateTime)ds.Tables["CODEUPDATE"].Select("tablename = 'title'")[0]["last_update"]).Date);
+				Assert.Equal(File.GetLastWriteTime(Bin("host", "code", "ACC", "title.xml")), (DateTime)ds.Tables["CODEUPDATE"].Select("tablename = 'title'")[0]["last_update"]);
 				Assert.Equal(2, ds.Tables["SYSTEMDLL"].Rows.Count);
 			}
 		}

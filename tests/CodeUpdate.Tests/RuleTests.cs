@@ -125,6 +125,7 @@ namespace CodeUpdate.Tests
 			{
 				SetLastUpdate("title", DateTime.Today);
 				File.Copy(Bin("host", "code", "ACC", "title.xml"), Bin("DownloadCode", "title.xml"));
+				File.SetLastWriteTime(Bin("DownloadCode", "title.xml"), DateTime.Today);
 				w.ChooseOption("rdUpdateCode", false);
 				w.Click("btnNext");
 				Assert.Empty(w.Rows("ugGrid"));
@@ -133,7 +134,7 @@ namespace CodeUpdate.Tests
 			{
 				SetLastUpdate("title", DateTime.Today);
 				File.Copy(Bin("host", "code", "ACC", "title.xml"), Bin("DownloadCode", "title.xml"));
-				File.SetLastWriteTime(Bin("DownloadCode", "title.xml"), DateTime.Today.AddDays(1));
+				File.SetLastWriteTime(Bin("DownloadCode", "title.xml"), DateTime.Today.AddHours(1));
 				w.ChooseOption("rdUpdateCode", false);
 				w.Click("btnNext");
 				Assert.Equal(new[] { "title" }, Cells(w.Rows("ugGrid"), "tablename"));
