@@ -247,9 +247,10 @@ namespace CodeUpdate
         private void UpdateFromLocalXML()
         {
             object myObj = new object();
-            // The update runs to completion before the wait label is shown.
-            UpdateFromLocalXML2();
+            // The wait label is shown while the update runs; SetFinishPage hides it after.
             lbWait.Visible = true;
+            this.Refresh();
+            UpdateFromLocalXML2();
         }
 
         private void OnCallBackUpdate(IAsyncResult ar)
@@ -499,8 +500,9 @@ namespace CodeUpdate
                     cLbuild = Convert.ToInt32(localBuild);
                     cLrevision = Convert.ToInt32(localRevision);
 
-                    // An empty server part is not parsed. The counter keeps the value it already
-                    // has, and it is not reset for each row. Only the host's list has server parts.
+                    // An empty server part is not parsed and counts as 0; the counters start again
+                    // for each row. Only the host's list has server parts.
+                    cSmajor = 0; cSminor = 0; cSbuild = 0; cSrevision = 0;
                     if (lWeb && codeUpdateRow["smajor"].ToString() != "") cSmajor = Convert.ToInt32(codeUpdateRow["smajor"].ToString());
                     if (lWeb && codeUpdateRow["sminor"].ToString() != "") cSminor = Convert.ToInt32(codeUpdateRow["sminor"].ToString());
                     if (lWeb && codeUpdateRow["sbuild"].ToString() != "") cSbuild = Convert.ToInt32(codeUpdateRow["sbuild"].ToString());

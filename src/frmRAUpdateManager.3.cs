@@ -370,8 +370,14 @@ namespace CodeUpdate
 						// still be open for writing.
 						FileStream fs = new FileStream(filePath,FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
 						this.Refresh(); 
-						dsOpenCD.ReadXml((Stream) fs);
-						fs.Close();
+						try
+						{
+							dsOpenCD.ReadXml((Stream) fs);
+						}
+						finally
+						{
+							fs.Close();
+						}
 
 						BindDsDataCodeUpdate(dsOpenCD);
 					} 
@@ -450,8 +456,14 @@ namespace CodeUpdate
 					string fileName = "ASSEMBLIES.xml";
 					String filePath = downDir + "XML\\" + fileName;
 					FileStream fs = new FileStream(filePath,FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
-					dsOpenCont.ReadXml((Stream) fs);
-					fs.Close();
+					try
+					{
+						dsOpenCont.ReadXml((Stream) fs);
+					}
+					finally
+					{
+						fs.Close();
+					}
 				}
 	
 				// An empty server list ends the run on the finish page instead of showing an empty

@@ -236,7 +236,7 @@ namespace CodeUpdate
 		internal void OnReciveHttpData(object sender, RAUpdateManager.CodeUpdateLib.HttpEventArgs e)
 		{
 			nTotal = nTotal+e.ByteRecv;
-			double percent = (((double)nTotal/(double)nContentLen) * 100);
+			double percent = nContentLen > 0 ? (((double)nTotal/(double)nContentLen) * 100) : 0;
 			int value = Convert.ToInt32(percent);
 			if(value > 100)value = 100;
 			FireOnHttpReceiveFileEvent(value);

@@ -142,8 +142,14 @@ namespace CodeUpdate
                 fpbar.ShowDialog();
 
                 FileStream _file = new FileStream(downDir + @"XML\" + fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                dsCheckRecord.ReadXml(_file);
-                _file.Close();
+                try
+                {
+                    dsCheckRecord.ReadXml(_file);
+                }
+                finally
+                {
+                    _file.Close();
+                }
                 BindDsDataAssemblies2(dsCheckRecord);
 
                 if (!cs.RequestPermission(AgendCode, SerialNo, SystemID, out errMsg, out sComment))
@@ -541,7 +547,7 @@ namespace CodeUpdate
         internal void OnReciveHttpData2(object sender, HttpEventArgs e)
         {
             nTotal += e.ByteRecv;
-            double per = (double)nTotal / nContentLen;
+            double per = nContentLen > 0 ? (double)nTotal / nContentLen : 0;
             double val = (double)(per * 100);
             int n = Convert.ToInt32(val);
             if (n > 100)
@@ -584,6 +590,7 @@ namespace CodeUpdate
             {
                 AsyncResult result = (AsyncResult)ar;
                 deleTask del = (deleTask)result.AsyncDelegate;
+                del.EndInvoke(ar);
                 FireOnWsProceesStatusEvent(true, "Process successfully completed.");
             }
             catch (Exception e)

@@ -370,9 +370,10 @@ namespace CodeUpdate
 
 				WinSys ++;
 
-				// Runs iTotalSystem + 1 times, so with a count of 3 it reads [SYSTEM1] to
-				// [SYSTEM4]. Sections with no Name add no row.
-				for (int i = 0; i<iTotalSystem + 1; i++)
+				// Runs iTotalSystem - 1 times, so with a count of 3 it reads [SYSTEM1] and
+				// [SYSTEM2], the sections whose directories Initialize_Configuration checked.
+				// Sections with no Name add no row.
+				for (int i = 0; i<iTotalSystem - 1; i++)
 				{
 					TableSysDir = iFile.IniReadValue("SYSTEM" + Convert.ToString(WinSys), "SystemDirectory");
 					SysRequireReg = false;

@@ -32,23 +32,23 @@ namespace CodeUpdate.Tests
 			{
 				w.WriteIni("[general]\nac = AG9\n[SYSTEM]\nName=A\nID=SA\nSystemDirectory = " + w.Client + "/ACC \n"
 					+ "[SYSTEM1]\nNAME=B\nID=SB\nsystemdirectory=" + w.Client + "/PAY\nTableDirectory=" + w.Client + "/PAY/TABLES\nRegister=1\n"
-					+ "[SYSTEM3]\nName=D\nID=SD\nSystemDirectory=" + w.Client + "/ACC\nRegister=yes\n");
+					+ "[SYSTEM2]\nName=D\nID=SD\nSystemDirectory=" + w.Client + "/ACC\nRegister=yes\n");
 				w.Start();
-				Assert.Equal(2, w.Get<int>("iTotalSystem"));
+				Assert.Equal(3, w.Get<int>("iTotalSystem"));
 				Assert.Equal("AG9", w.Get<string>("AgendCode"));
 				UltraGridRow[] rows = w.Rows("ugSystem");
 				Assert.Equal(new[] { "A", "B", "D" }, Cells(rows, "Name"));
 				Assert.Equal(new[] { "WIN", "DOS", "WIN" }, Cells(rows, "Based"));
 				Assert.Equal(new[] { "False", "True", "False" }, Cells(rows, "Reg"));
-				Assert.Equal(new[] { "0", "1", "3" }, Cells(rows, "WinSysNo"));
+				Assert.Equal(new[] { "0", "1", "2" }, Cells(rows, "WinSysNo"));
 
 				w.SelectRow("ugSystem", 2);
 				w.Click("btnNext");
-				Assert.Equal("3", w.Get<string>("WinSystemNo"));
+				Assert.Equal("2", w.Get<string>("WinSystemNo"));
 				w.Click("btnBack");
 				w.SelectRow("ugSystem", 1);
 				w.Click("btnNext");
-				Assert.Equal("3", w.Get<string>("WinSystemNo"));
+				Assert.Equal("2", w.Get<string>("WinSystemNo"));
 			}
 		}
 
