@@ -293,9 +293,9 @@ namespace CodeUpdate
                 {
                     // Only rows whose check box is ticked are applied. Unticked rows keep their
                     // recorded date, so they are offered again on the next run.
-                    if (((object)row.Cells["chkbox"].Value).Equals(true))
+                    if (row.Cells["chkbox"].Value.Equals(true))
                     {
-                        cLib.InsertRecordFromXML(downCodeDir + ((Object)row.Cells["tablename"].Value).ToString().Trim() + ".xml");
+                        cLib.InsertRecordFromXML(downCodeDir + row.Cells["tablename"].Value.ToString().Trim() + ".xml");
 
                         // last_update is only advanced when the insert reported no error. A failed
                         // file therefore still counts as outdated next time.
@@ -303,8 +303,8 @@ namespace CodeUpdate
                             MessageBox.Show(cLib.errMessage, sApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         else
                         {
-                            mykeys[0] = ((Object)row.Cells["systemid"].Value).ToString().Trim();
-                            mykeys[1] = ((Object)row.Cells["tablename"].Value).ToString().Trim();
+                            mykeys[0] = row.Cells["systemid"].Value.ToString().Trim();
+                            mykeys[1] = row.Cells["tablename"].Value.ToString().Trim();
                             DataRow myRow = dsCodeUpdate.Tables["CODEUPDATE"].Rows.Find(mykeys);
                             if (myRow != null)
                             {
@@ -350,9 +350,9 @@ namespace CodeUpdate
                 tableName = dataTable.ToString();
                 foreach (UltraGridRow row in ugGrid.Rows)
                 {
-                    if (((object)row.Cells["chkbox"].Value).Equals(true))//ถ้า check ตรง datagrid
+                    if (row.Cells["chkbox"].Value.Equals(true))//ถ้า check ตรง datagrid
                     {
-                        if (((Object)row.Cells["tablename"].Value).ToString().Trim().Equals(tableName))
+                        if (row.Cells["tablename"].Value.ToString().Trim().Equals(tableName))
                         {
                             // The schema is written with the data so the column types survive when
                             // the file is read back during apply.
@@ -585,19 +585,19 @@ namespace CodeUpdate
                 // the dataset's schema.
                 dsASEM.EnforceConstraints = false;
                 dsASEM.ReadXml(this.SystemID + ".xml", XmlReadMode.ReadSchema);
-                ((Infragistics.Win.UltraWinGrid.UltraGridBase)ugGrid).DataSource = this.dsASEM;
+                ugGrid.DataSource = this.dsASEM;
             }
             else
             {
-                ((Infragistics.Win.UltraWinGrid.UltraGridBase)ugGrid).DataSource = dtG; //grid dataview
-                ((Infragistics.Win.UltraWinGrid.UltraGridBase)ugGrid).DataBind();
+                ugGrid.DataSource = dtG; //grid dataview
+                ugGrid.DataBind();
             }
         }
 
         private void BindGridData(System.Data.DataTable dt)
         {
-            ((Infragistics.Win.UltraWinGrid.UltraGridBase)ugGrid).DataSource = dt;
-            ((Infragistics.Win.UltraWinGrid.UltraGridBase)ugGrid).DataBind();
+            ugGrid.DataSource = dt;
+            ugGrid.DataBind();
         }
 
     }

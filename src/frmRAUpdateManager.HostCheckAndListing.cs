@@ -89,7 +89,7 @@ namespace CodeUpdate
 
                 foreach (System.Data.DataTable i in ds.Tables)
                 {
-                    string tname = i.TableName.ToString().Trim();
+                    string tname = i.TableName.Trim();
                     foreach (UltraGridRow row in ugGrid.Rows)
                     {
                         if (row.Cells["chkbox"].Value.Equals(true))
@@ -162,7 +162,7 @@ namespace CodeUpdate
 			}
 			catch(Exception exp)
 			{
-				System.Windows.Forms.MessageBox.Show(exp.Message.ToString(),sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+				System.Windows.Forms.MessageBox.Show(exp.Message,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);
 				_isValid = false;
 				return _isValid;
 			}
@@ -548,7 +548,7 @@ namespace CodeUpdate
         {
             nTotal += e.ByteRecv;
             double per = nContentLen > 0 ? (double)nTotal / nContentLen : 0;
-            double val = (double)(per * 100);
+            double val = per * 100;
             int n = Convert.ToInt32(val);
             if (n > 100)
                 n = 100;
@@ -638,7 +638,7 @@ namespace CodeUpdate
             }
             catch (Exception errMsg)
             {
-                CLog.WriteToLog("Insert Activity Log Error : " + errMsg.Message.ToString());
+                CLog.WriteToLog("Insert Activity Log Error : " + errMsg.Message);
             }
         }
 	}

@@ -34,7 +34,7 @@ namespace CodeUpdate
                 string[] arFileList = ArrayCheckList();
                 for (int f = 0; f < arFileList.Length; f++)
                 {
-                    string curfilename = (string)arFileList.GetValue(f);
+                    string curfilename = arFileList[f];
 
                     foreach (FileInfo fi1 in sysDll)
                     {
@@ -106,7 +106,7 @@ namespace CodeUpdate
                 string[] arFileList = ArrayCheckList();
                 for (int f = 0; f < arFileList.Length; f++)
                 {
-                    string curfilename = (string)arFileList.GetValue(f);
+                    string curfilename = arFileList[f];
 
                     foreach (FileInfo fi1 in sysDll)
                     {
@@ -193,7 +193,7 @@ namespace CodeUpdate
             {
                 if (ArrayCheckList().Length > 0)
                 {
-                    StartHttpDownload((string)ArrayCheckList().GetValue(index), URLAsm);
+                    StartHttpDownload(ArrayCheckList()[index], URLAsm);
                     this.index++;
                 }
                 else
@@ -236,7 +236,7 @@ namespace CodeUpdate
 		internal void OnReciveHttpData(object sender, RAUpdateManager.CodeUpdateLib.HttpEventArgs e)
 		{
 			nTotal = nTotal+e.ByteRecv;
-			double percent = nContentLen > 0 ? (((double)nTotal/(double)nContentLen) * 100) : 0;
+			double percent = nContentLen > 0 ? (((double)nTotal/nContentLen) * 100) : 0;
 			int value = Convert.ToInt32(percent);
 			if(value > 100)value = 100;
 			FireOnHttpReceiveFileEvent(value);
@@ -254,7 +254,7 @@ namespace CodeUpdate
 			{
 				_errormsg = e1.Message;
 			}
-			GlobalFilename = http.FileName.ToString();
+			GlobalFilename = http.FileName;
 			FireOnHttpFileDownloadedEvent(http.FileName);
 			CloseHttp();
 

@@ -79,14 +79,14 @@ namespace CodeUpdate
 
 					e.Layout.Bands[0].Columns["Status"].Header.Caption = "Status";	
 				
-					e.Layout.Bands[0].Columns["tabledesc"].Width = (int) 160;
-					e.Layout.Bands[0].Columns["last_update"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["tabledesc"].Width = 160;
+					e.Layout.Bands[0].Columns["last_update"].Width = 100;
 					e.Layout.Bands[0].Columns["last_update"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["last_update"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = 100;
 					e.Layout.Bands[0].Columns["ServerLastUpdate"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["ServerLastUpdate"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["Status"].Width = (int) 110;
+					e.Layout.Bands[0].Columns["Status"].Width = 110;
 
 
 					CreateColumnChkBox(e,b);
@@ -123,14 +123,14 @@ namespace CodeUpdate
 
 					e.Layout.Bands[0].Columns["Status"].Header.Caption = "Status";	
 				
-					e.Layout.Bands[0].Columns["tabledesc"].Width = (int) 160;
-					e.Layout.Bands[0].Columns["last_update"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["tabledesc"].Width = 160;
+					e.Layout.Bands[0].Columns["last_update"].Width = 100;
 					e.Layout.Bands[0].Columns["last_update"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["last_update"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["FileDateTime"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["FileDateTime"].Width = 100;
 					e.Layout.Bands[0].Columns["FileDateTime"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["FileDateTime"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["Status"].Width = (int) 110;
+					e.Layout.Bands[0].Columns["Status"].Width = 110;
 
 					CreateColumnChkBox(e,b);
 				}
@@ -162,11 +162,11 @@ namespace CodeUpdate
 
 				e.Layout.Bands[0].Columns["Status"].Header.Caption = "Status";	
 			
-				e.Layout.Bands[0].Columns["dllname"].Width = (int) 160;
-				e.Layout.Bands[0].Columns["datemodify"].Width = (int) 100;
+				e.Layout.Bands[0].Columns["dllname"].Width = 160;
+				e.Layout.Bands[0].Columns["datemodify"].Width = 100;
 				e.Layout.Bands[0].Columns["datemodify"].Format = "dd/MMM/yyyy";
 				this.ugGrid.DisplayLayout.Bands[0].Columns["datemodify"].CellAppearance.TextHAlign = HAlign.Center;
-				e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = (int) 100;
+				e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = 100;
 				e.Layout.Bands[0].Columns["ServerLastUpdate"].Format = "dd/MMM/yyyy";
 				this.ugGrid.DisplayLayout.Bands[0].Columns["ServerLastUpdate"].CellAppearance.TextHAlign = HAlign.Center;
 				e.Layout.Bands[0].Columns["Status"].Width = 110;
@@ -222,8 +222,8 @@ namespace CodeUpdate
 				e.Layout.Bands[0].Columns["revision"].Header.Caption = "Revision";
 
 
-				e.Layout.Bands[0].Columns["systemid"].Width = (int) 80;
-				e.Layout.Bands[0].Columns["dllname"].Width = (int) 150;
+				e.Layout.Bands[0].Columns["systemid"].Width = 80;
+				e.Layout.Bands[0].Columns["dllname"].Width = 150;
 
 				ugGrid.DisplayLayout.Override.CellClickAction = CellClickAction.Edit;
 				// The loop starts at 1, so the first column keeps its edit activation while the
@@ -271,16 +271,16 @@ namespace CodeUpdate
 					e.Layout.Bands[0].Columns["ServerLastUpdate"].Header.Caption = "Last Update";
 					e.Layout.Bands[0].Columns["Status"].Header.Caption = "Status";	
 				
-					e.Layout.Bands[0].Columns["dllname"].Width = (int) 160;
-					e.Layout.Bands[0].Columns["lmajor"].Width = (int) 100;
-					e.Layout.Bands[0].Columns["major"].Width = (int) 100;
-					e.Layout.Bands[0].Columns["datemodify"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["dllname"].Width = 160;
+					e.Layout.Bands[0].Columns["lmajor"].Width = 100;
+					e.Layout.Bands[0].Columns["major"].Width = 100;
+					e.Layout.Bands[0].Columns["datemodify"].Width = 100;
 					e.Layout.Bands[0].Columns["datemodify"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["datemodify"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["ServerLastUpdate"].Width = 100;
 					e.Layout.Bands[0].Columns["ServerLastUpdate"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["ServerLastUpdate"].CellAppearance.TextHAlign = HAlign.Center;
-					e.Layout.Bands[0].Columns["Status"].Width = (int) 110;
+					e.Layout.Bands[0].Columns["Status"].Width = 110;
 
 					CreateColumnChkBox(e,b);
 				} 
@@ -290,8 +290,8 @@ namespace CodeUpdate
 					e.Layout.Bands[0].Columns["dllversion"].Header.Caption = "Version";
 					e.Layout.Bands[0].Columns["dlldate"].Header.Caption = "Download Date";
 
-					e.Layout.Bands[0].Columns["dllname"].Width = (int) 160;
-					e.Layout.Bands[0].Columns["dllversion"].Width = (int) 100;
+					e.Layout.Bands[0].Columns["dllname"].Width = 160;
+					e.Layout.Bands[0].Columns["dllversion"].Width = 100;
 					e.Layout.Bands[0].Columns["dlldate"].Format = "dd/MMM/yyyy";
 					this.ugGrid.DisplayLayout.Bands[0].Columns["dlldate"].CellAppearance.TextHAlign = HAlign.Center;
 
@@ -372,7 +372,7 @@ namespace CodeUpdate
 						this.Refresh(); 
 						try
 						{
-							dsOpenCD.ReadXml((Stream) fs);
+							dsOpenCD.ReadXml(fs);
 						}
 						finally
 						{
@@ -458,7 +458,7 @@ namespace CodeUpdate
 					FileStream fs = new FileStream(filePath,FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
 					try
 					{
-						dsOpenCont.ReadXml((Stream) fs);
+						dsOpenCont.ReadXml(fs);
 					}
 					finally
 					{
@@ -481,7 +481,7 @@ namespace CodeUpdate
 			}
 			catch(Exception e) 
 			{
-				MessageBox.Show(e.Message.ToString(),sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error); 
+				MessageBox.Show(e.Message,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error); 
 			}
 		}
 

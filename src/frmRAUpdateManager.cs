@@ -195,7 +195,7 @@ namespace CodeUpdate
 			// Initialize grid and windows
 			SystemXMLFileName = SystemID + ".XML";
 
-			string ret = Initialize_Configuration().ToString();
+			string ret = Initialize_Configuration();
 			if (ret == "")
 			{
 				ListSystem();
