@@ -89,13 +89,11 @@ namespace CodeUpdate
 
         private void CheckFileInFolder(string sFolderName, ref ArrayList arrList)
         {
-            System.Text.StringBuilder msg = new StringBuilder();
             string searchPattern = "*.xml";
             DirectoryInfo dinfo = new DirectoryInfo(sFolderName);
             GetFiles(dinfo, searchPattern, ref arrList);
             // arrList is filled through ref with name/date pairs, so its count is always even.
             // With no xml files it stays empty.
-            string[,] arrLines = new string[arrList.Count / 2, 2];		
 			
             DataTable dtFrom = new DataTable();
             dtFrom.Columns.Add("path");
@@ -168,34 +166,31 @@ namespace CodeUpdate
                 FileInfo[] nDllFiles = di.GetFiles("*.dll");                
                 FileInfo[] nExeFiles = di.GetFiles("*.exe");                
                
-                FileInfo theDll;
                 FileVersionInfo dllVersionInfo;
 
                 foreach (FileInfo nDll in nDllFiles)
                 {
-                    theDll = nDll;
-                    dllVersionInfo = FileVersionInfo.GetVersionInfo(theDll.FullName);
+                    dllVersionInfo = FileVersionInfo.GetVersionInfo(nDll.FullName);
 
                     DataRow dataRowTemp = dtGridSys.NewRow();
                     dataRowTemp["systemid"] = SystemID;       
-                    dataRowTemp["dllname"] = theDll.Name;
+                    dataRowTemp["dllname"] = nDll.Name;
                     dataRowTemp["dllversion"] = dllVersionInfo.FileVersion;
                     // CreationTime is shown as the component date, not LastWriteTime.
-                    dataRowTemp["dlldate"] = theDll.CreationTime;
+                    dataRowTemp["dlldate"] = nDll.CreationTime;
 
                     dtGridSys.Rows.Add(dataRowTemp);
                 }
 
                 foreach (FileInfo nExe in nExeFiles)
                 {
-                    theDll = nExe;
-                    dllVersionInfo = FileVersionInfo.GetVersionInfo(theDll.FullName);
+                    dllVersionInfo = FileVersionInfo.GetVersionInfo(nExe.FullName);
 
                     DataRow dataRowTemp = dtGridSys.NewRow();
                     dataRowTemp["systemid"] = SystemID;
-                    dataRowTemp["dllname"] = theDll.Name;
+                    dataRowTemp["dllname"] = nExe.Name;
                     dataRowTemp["dllversion"] = dllVersionInfo.FileVersion;
-                    dataRowTemp["dlldate"] = theDll.CreationTime;
+                    dataRowTemp["dlldate"] = nExe.CreationTime;
 
                     dtGridSys.Rows.Add(dataRowTemp);
                 }
@@ -246,7 +241,6 @@ namespace CodeUpdate
 
         private void UpdateFromLocalXML()
         {
-            object myObj = new object();
             // The wait label is shown while the update runs; SetFinishPage hides it after.
             lbWait.Visible = true;
             this.Refresh();

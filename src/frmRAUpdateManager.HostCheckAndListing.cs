@@ -23,8 +23,6 @@ namespace CodeUpdate
                 {
                     if (Convert.ToBoolean(row.Cells["chkbox"].Value))
                     {
-                        CodeUpdate.DBHelper.CallbackObj ad = new CodeUpdate.DBHelper.CallbackObj();
-                        string msg = "";
                         string host_lastupdate = row.Cells["last_update"].Value.ToString().Trim();
                         string tablename = row.Cells["tableName"].Value.ToString().Trim();
                         if (!sc.GetHostTB(host_lastupdate, tablename, out errMsg, out dsOpenTb))
@@ -269,13 +267,6 @@ namespace CodeUpdate
             DataTable dtGrid = new DataTable("GRIDTB");
 
             DtGrid2(sModule, lWeb, ref dtGrid);
-            string strFieldDateModIfy = "";
-
-            if (lWeb)
-                strFieldDateModIfy = "ServerLastUpdate";
-            else
-                strFieldDateModIfy = "FileDateTime";
-
             foreach (DataRow dr in dt.Rows)
             {
                 if (sModule.Equals("SYSTEMUPDATE"))
@@ -339,13 +330,6 @@ namespace CodeUpdate
             DataTable dtGrid = new DataTable("GRIDTB");
 
             DtGrid2(sModule, lWeb, ref dtGrid);
-            string strFieldDateModIfy = "";
-
-            if (lWeb)
-                strFieldDateModIfy = "ServerLastUpdate";
-            else
-                strFieldDateModIfy = "FileDateTime";
-
             foreach (DataRow dr in dt.Rows)
             {
                 if (sModule.Equals("SYSTEMUPDATE"))
@@ -548,8 +532,7 @@ namespace CodeUpdate
         {
             nTotal += e.ByteRecv;
             double per = nContentLen > 0 ? (double)nTotal / nContentLen : 0;
-            double val = per * 100;
-            int n = Convert.ToInt32(val);
+            int n = Convert.ToInt32(per * 100);
             if (n > 100)
                 n = 100;
             FireOnHttpReceiveFileEvent(n);

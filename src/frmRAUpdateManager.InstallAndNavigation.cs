@@ -22,8 +22,7 @@ namespace CodeUpdate
             try
             {
                 string backupFolder = AppDomain.CurrentDomain.BaseDirectory + "BACKUP\\";
-                string strBackup = backupFolder;
-                CLog.WriteToLog("Backup Folder :" + strBackup);
+                CLog.WriteToLog("Backup Folder :" + backupFolder);
                 DirectoryInfo sysDir = new DirectoryInfo(GetSysPath());
                 FileInfo[] sysDll = sysDir.GetFiles("*.dll");
                 FileInfo[] sysExe = sysDir.GetFiles("*.exe");
@@ -44,13 +43,13 @@ namespace CodeUpdate
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
                             if (fi1.Name == "InitializedDLL.dll")
                             {
-                                CLog.WriteToLog("Backing up " + strBackup + "" + curfilename);
-                                fi1.CopyTo(strBackup + "" + curfilename);
+                                CLog.WriteToLog("Backing up " + backupFolder + curfilename);
+                                fi1.CopyTo(backupFolder + curfilename);
                             }
                             else
                             {
-                                CLog.WriteToLog("Backing up " + strBackup + "" + curfilename);
-                                fi1.CopyTo(strBackup + "" + curfilename);
+                                CLog.WriteToLog("Backing up " + backupFolder + curfilename);
+                                fi1.CopyTo(backupFolder + curfilename);
                             }
                         }
                     }
@@ -60,8 +59,8 @@ namespace CodeUpdate
                         {
                             dllname[0] = fi1.Name;
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
-                            CLog.WriteToLog("Backing up " + strBackup + "" + curfilename);
-                            fi1.CopyTo(strBackup + "" + curfilename);
+                            CLog.WriteToLog("Backing up " + backupFolder + curfilename);
+                            fi1.CopyTo(backupFolder + curfilename);
                         }
                     }
                 }

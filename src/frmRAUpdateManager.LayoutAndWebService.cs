@@ -432,7 +432,7 @@ namespace CodeUpdate
 			}
 			catch(Exception e) 
 			{
-				MessageBox.Show(e.Message + e.StackTrace + e.Source,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);; 
+				MessageBox.Show(e.Message + e.StackTrace + e.Source,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);
 				IsComplete = true;
 			}
 		} 
@@ -563,7 +563,7 @@ namespace CodeUpdate
 			catch(Exception e) 
 			{
 
-				MessageBox.Show(e.Message + e.StackTrace + e.Source,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);; 
+				MessageBox.Show(e.Message + e.StackTrace + e.Source,sApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Error);
 			}
 		} 
 

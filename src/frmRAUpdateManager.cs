@@ -548,14 +548,11 @@ namespace CodeUpdate
 		#region Select/Clear All
 		private void chkAll_CheckedChanged(object sender, System.EventArgs e)
 		{
-			int icount = 0;
-		
 			if (chkAll.Checked == true)
 			{
 				foreach (UltraGridRow row in ugGrid.Rows)
 				{
 					row.Cells["chkbox"].Value = true;
-					icount ++;
 				}
 			}
 			else
@@ -563,7 +560,6 @@ namespace CodeUpdate
 				foreach (UltraGridRow row in ugGrid.Rows)
 				{
 					row.Cells["chkbox"].Value = false;
-					icount ++;
 				}
 			}
 		}
