@@ -431,7 +431,7 @@ namespace CodeUpdate
 
         private void BindGridData(System.Data.DataTable dt, string sModule, bool lWeb)
         {
-            bool findS = false;
+            bool bServerNewer = false;
             int cLmajor = 0;
             int cLminor = 0;
             int cLbuild = 0;
@@ -455,7 +455,7 @@ namespace CodeUpdate
 
             foreach (DataRow codeUpdateRow in dt.Rows)
             {
-                findS = false;
+                bServerNewer = false;
 
                 if (sModule.Equals("CODEUPDATE")) //ดึง gridview ภาพรวม
                 {
@@ -503,19 +503,19 @@ namespace CodeUpdate
                     if (lWeb && codeUpdateRow["srevision"].ToString() != "") cSrevision = Convert.ToInt32(codeUpdateRow["srevision"].ToString());
 
                     if (cSmajor > cLmajor)
-                        findS = true;
+                        bServerNewer = true;
                     else if (cSmajor == cLmajor)
                     {
                         if (cSminor > cLminor)
-                            findS = true;
+                            bServerNewer = true;
                         else if (cSminor == cLminor)
                         {
                             if (cSbuild > cLbuild)
-                                findS = true;
+                                bServerNewer = true;
                             else if (cSbuild == cLbuild)
                             {
                                 if (cSrevision > cLrevision)
-                                    findS = true;
+                                    bServerNewer = true;
                             }
                         }
                     }
@@ -530,7 +530,7 @@ namespace CodeUpdate
                             // whatever its version.
                             if (bForceUpdate)
                             {
-                                if (findS == true)
+                                if (bServerNewer == true)
                                 {
                                     DataRow dr = dtG.NewRow();
                                     dr["systemid"] = codeUpdateRow["systemid"];

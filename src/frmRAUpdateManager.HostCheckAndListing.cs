@@ -23,9 +23,9 @@ namespace CodeUpdate
                 {
                     if (Convert.ToBoolean(row.Cells["chkbox"].Value))
                     {
-                        string host_lastupdate = row.Cells["last_update"].Value.ToString().Trim();
+                        string local_lastupdate = row.Cells["last_update"].Value.ToString().Trim();
                         string tablename = row.Cells["tableName"].Value.ToString().Trim();
-                        if (!sc.GetHostTB(host_lastupdate, tablename, out errMsg, out dsOpenTb))
+                        if (!sc.GetHostTB(local_lastupdate, tablename, out errMsg, out dsOpenTb))
                         {
                             MessageBox.Show(errMsg, sApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return;
@@ -56,11 +56,11 @@ namespace CodeUpdate
                     dsCodeUpdate.Tables["CODEUPDATE"].Columns.Add("Status", typeof(string));
                 if (ds.Tables.Count > 0)
                 {
-                    DataRow[] row0 = dsCodeUpdate.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'");
-                    foreach (DataRow row1 in row0)
+                    DataRow[] localRows = dsCodeUpdate.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'");
+                    foreach (DataRow localRow in localRows)
                     {
-                        foreach (DataRow row2 in dsOpenCD.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'"))
-                            row1["ServerLastUpdate"] = row2["last_update"];
+                        foreach (DataRow hostRow in dsOpenCD.Tables["CODEUPDATE"].Select("tablename='" + ds.Tables[0].TableName.Trim() + "'"))
+                            localRow["ServerLastUpdate"] = hostRow["last_update"];
                     }
                 }
                 IsComplete = true;
@@ -85,9 +85,9 @@ namespace CodeUpdate
                 string ErrMsg = ((CodeUpdate.DBHelper.CallbackObj)ar.AsyncState).ErrMsg;
                 DataSet ds = ((CodeUpdate.DBHelper.CallbackObj)ar.AsyncState).ds.Copy();
 
-                foreach (System.Data.DataTable i in ds.Tables)
+                foreach (System.Data.DataTable table in ds.Tables)
                 {
-                    string tname = i.TableName.Trim();
+                    string tname = table.TableName.Trim();
                     foreach (UltraGridRow row in ugGrid.Rows)
                     {
                         if (row.Cells["chkbox"].Value.Equals(true))
@@ -619,9 +619,9 @@ namespace CodeUpdate
                 {
                 }
             }
-            catch (Exception errMsg)
+            catch (Exception ex)
             {
-                CLog.WriteToLog("Insert Activity Log Error : " + errMsg.Message);
+                CLog.WriteToLog("Insert Activity Log Error : " + ex.Message);
             }
         }
 	}

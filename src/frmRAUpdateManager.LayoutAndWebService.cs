@@ -487,7 +487,7 @@ namespace CodeUpdate
 
 		private void BindDsDataAssemblies(System.Data.DataSet ds) 
 		{
-			bool bFound = true;
+			bool bNotFound = true;
 			try 
 			{
 
@@ -518,7 +518,7 @@ namespace CodeUpdate
 				{
 					// Reset for each server row. It stays true only when no local row for this
 					// system or "UPMGR" has the same dll name.
-					bFound = true;
+					bNotFound = true;
 					foreach (DataRow dr in dsASEM.Tables["SYSTEMDLL"].Rows)
 					{
 						// Rows belonging to this system and rows belonging to the update manager
@@ -532,10 +532,10 @@ namespace CodeUpdate
 							dr["sminor"] = dr1["minor"];
 							dr["sbuild"] = dr1["build"];
 							dr["srevision"] = dr1["revision"];
-							bFound = false;
+							bNotFound = false;
 						}
 					}
-					if (bFound) 
+					if (bNotFound) 
 					{
 				
 						DataRow drNew = dsASEM.Tables["SYSTEMDLL"].NewRow();

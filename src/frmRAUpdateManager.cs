@@ -235,8 +235,8 @@ namespace CodeUpdate
 		/// </summary>
 		private string Initialize_Configuration()
 		{
-			bool lFirst = System.IO.File.Exists(System.Configuration.ConfigurationSettings.AppSettings["INI"]);
-			if (!lFirst)
+			bool lIniExists = System.IO.File.Exists(System.Configuration.ConfigurationSettings.AppSettings["INI"]);
+			if (!lIniExists)
 			{
 				return "System Configuration file missing.";
 			}
@@ -251,13 +251,13 @@ namespace CodeUpdate
 				SerialNo = iFile.IniReadValue("GENERAL", "SerialNo");
 
 				iTotalSystem = 0;
-				string TableSysDir = iFile.IniReadValue("SYSTEM", "SystemDirectory");
+				string SystemDir = iFile.IniReadValue("SYSTEM", "SystemDirectory");
 				// Numbered sections are read only when the base [SYSTEM] section has a directory;
 				// without it iTotalSystem stays 0.
-				if ( TableSysDir != "")
+				if ( SystemDir != "")
 				{
 					i++;
-					if ( !System.IO.Directory.Exists(TableSysDir + "\\") )
+					if ( !System.IO.Directory.Exists(SystemDir + "\\") )
 					{
 						return "Invalid path in System Configuration file.";
 					}
@@ -269,11 +269,11 @@ namespace CodeUpdate
 					{
 						// i is both the count so far and the next section suffix, so after the
 						// base section the first one read is [SYSTEM1].
-						TableSysDir = iFile.IniReadValue("SYSTEM" + Convert.ToString(i), "SystemDirectory");
-						if ( TableSysDir != "" )
+						SystemDir = iFile.IniReadValue("SYSTEM" + Convert.ToString(i), "SystemDirectory");
+						if ( SystemDir != "" )
 						{
 							// One bad directory stops the whole start-up, not just that system.
-							if ( !System.IO.Directory.Exists(TableSysDir + "\\") )
+							if ( !System.IO.Directory.Exists(SystemDir + "\\") )
 							{
 								return "Invalid path in System Configuration file.";
 							}
@@ -329,12 +329,12 @@ namespace CodeUpdate
 			IniFile iFile = new IniFile(System.Configuration.ConfigurationSettings.AppSettings["INI"]);
 			
 			string tName, tsysid;
-			string TableSysDir = iFile.IniReadValue("SYSTEM", "SystemDirectory");
+			string SystemDir = iFile.IniReadValue("SYSTEM", "SystemDirectory");
 			string tSysBased;
 
 			int WinSys = 0;
 
-			if ( TableSysDir != "")
+			if ( SystemDir != "")
 			{
 				// SysRequireReg is the form field and is overwritten for every section;
 				// CheckOptionVal2 takes the final value from the chosen grid row.
@@ -375,7 +375,7 @@ namespace CodeUpdate
 				// Sections with no Name add no row.
 				for (int i = 0; i<iTotalSystem - 1; i++)
 				{
-					TableSysDir = iFile.IniReadValue("SYSTEM" + Convert.ToString(WinSys), "SystemDirectory");
+					SystemDir = iFile.IniReadValue("SYSTEM" + Convert.ToString(WinSys), "SystemDirectory");
 					SysRequireReg = false;
 					tSysBased = "WIN";
 
