@@ -630,11 +630,11 @@ namespace CodeUpdate
             }
             catch (ThreadAbortException)
             {
-                // خطا را بدون هیچ پردازشی رد می کند
+                // Passes over the error without handling it.
             }
             catch (ThreadInterruptedException)
             {
-                // خطا را نادیده می گیرد
+                // Ignores the error.
             }
             finally
             {
