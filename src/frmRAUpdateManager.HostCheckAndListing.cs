@@ -601,7 +601,6 @@ namespace CodeUpdate
         {
             ugSystem.DisplayLayout.AutoFitColumns = true;
 
-            Infragistics.Win.UltraWinGrid.UltraGridBand band = e.Layout.Bands[0];
             e.Layout.Bands[0].Columns["NAME"].Header.Caption = "Available System";
 
             e.Layout.Bands[0].Columns["SYSID"].Hidden = true;

@@ -29,7 +29,6 @@ namespace CodeUpdate
                 if (!dsASEM.Tables.Contains("SYSTEMDLL"))
                     dsASEM.ReadXml(SystemID + ".xml", XmlReadMode.ReadSchema);
                 dsASEM.Tables["SYSTEMDLL"].PrimaryKey = new DataColumn[] { dsASEM.Tables["SYSTEMDLL"].Columns["dllname"] };
-                object[] dllname = new object[1];
                 string[] arFileList = ArrayCheckList();
                 for (int f = 0; f < arFileList.Length; f++)
                 {
@@ -39,7 +38,6 @@ namespace CodeUpdate
                     {
                         if (fi1.Name.Trim() == curfilename.Trim())
                         {
-                            dllname[0] = fi1.Name;
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
                             if (fi1.Name == "InitializedDLL.dll")
                             {
@@ -57,7 +55,6 @@ namespace CodeUpdate
                     {
                         if (fi1.Name.Trim() == curfilename.Trim())
                         {
-                            dllname[0] = fi1.Name;
                             if (File.Exists(backupFolder + fi1.Name)) File.Delete(backupFolder + fi1.Name);
                             CLog.WriteToLog("Backing up " + backupFolder + curfilename);
                             fi1.CopyTo(backupFolder + curfilename);
