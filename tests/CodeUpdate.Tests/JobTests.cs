@@ -38,7 +38,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J1_StartListsTheSystemsAndTheLibraryVersion()
+		public void StartListsTheSystemsAndTheLibraryVersion()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -53,7 +53,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J2_ChoosingTheSystemTakesItsRowAndTheOptionIsLogged()
+		public void ChoosingTheSystemTakesItsRowAndTheOptionIsLogged()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -76,7 +76,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J3_ViewVersionShowsTheRecordedComponents()
+		public void ViewVersionShowsTheRecordedComponents()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -100,7 +100,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J4_ComponentsFromTheHost_TheLicenceCheckRefuses()
+		public void ComponentsFromTheHost_TheLicenceCheckRefuses()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -124,7 +124,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J4_ComponentsFromTheHost_BehindTheLicenceCheck()
+		public void ComponentsFromTheHost_BehindTheLicenceCheck()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -156,7 +156,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J5_ComponentsFromLocalFilesAreInstalledFromTemp()
+		public void ComponentsFromLocalFilesAreInstalledFromTemp()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -202,7 +202,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J6_CodeTablesFromTheHost_BehindTheLicenceCheck()
+		public void CodeTablesFromTheHost_BehindTheLicenceCheck()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -231,7 +231,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J7_CodeTablesFromLocalFiles()
+		public void CodeTablesFromLocalFiles()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -252,7 +252,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J8_NavigationBackSelectAllLaterAndCancel()
+		public void NavigationBackSelectAllLaterAndCancel()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
@@ -296,7 +296,7 @@ namespace CodeUpdate.Tests
 		}
 
 		[Fact]
-		public void J9_TrayIconDoubleClickRestoresTheWindow()
+		public void TrayIconDoubleClickRestoresTheWindow()
 		{
 			using (Wizard w = new Wizard().Start())
 			{
